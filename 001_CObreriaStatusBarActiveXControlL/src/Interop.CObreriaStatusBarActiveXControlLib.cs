@@ -75,6 +75,61 @@ namespace CObreriaStatusBarActiveXControlLib {
         [DispId(3)]
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void ConnectObreria();
+
+        public virtual extern event _DCObreriaStatusBarActiveXControlEvents_WM_COBRERIA_STYLUSBTN_DATAEventHandler WM_COBRERIA_STYLUSBTN_DATA;
+
+        public virtual extern event _DCObreriaStatusBarActiveXControlEvents_WM_COBRERIA_REALTIME_DATAEventHandler WM_COBRERIA_REALTIME_DATA;
+    }
+    
+    /// <summary>
+    /// The coclass interface: the control's methods and its events, created as
+    /// CObreriaStatusBarActiveXControlClass.
+    /// </summary>
+    [CoClass(typeof(CObreriaStatusBarActiveXControlClass))]
+    [GuidAttribute("E72E5855-CE84-4E97-B369-0463C0326FA4")]
+    [ComImport()]
+    public interface CObreriaStatusBarActiveXControl : _DCObreriaStatusBarActiveXControl, _DCObreriaStatusBarActiveXControlEvents_Event {
+    }
+    
+    /// <summary>
+    /// The control's events as .NET events; the runtime hands adding and removing a handler to
+    /// the event provider, which advises a sink helper on the control's connection point.
+    /// </summary>
+    [ComEventInterface(typeof(_DCObreriaStatusBarActiveXControlEvents), typeof(_DCObreriaStatusBarActiveXControlEvents_EventProvider))]
+    [TypeLibType(TypeLibTypeFlags.FHidden)]
+    [ComVisible(false)]
+    public interface _DCObreriaStatusBarActiveXControlEvents_Event {
+        event _DCObreriaStatusBarActiveXControlEvents_WM_COBRERIA_STYLUSBTN_DATAEventHandler WM_COBRERIA_STYLUSBTN_DATA;
+
+        event _DCObreriaStatusBarActiveXControlEvents_WM_COBRERIA_REALTIME_DATAEventHandler WM_COBRERIA_REALTIME_DATA;
+    }
+    
+    internal sealed partial class _DCObreriaStatusBarActiveXControlEvents_EventProvider {
+        event _DCObreriaStatusBarActiveXControlEvents_WM_COBRERIA_STYLUSBTN_DATAEventHandler _DCObreriaStatusBarActiveXControlEvents_Event.WM_COBRERIA_STYLUSBTN_DATA {
+            add { add_WM_COBRERIA_STYLUSBTN_DATA(value); }
+            remove { remove_WM_COBRERIA_STYLUSBTN_DATA(value); }
+        }
+
+        event _DCObreriaStatusBarActiveXControlEvents_WM_COBRERIA_REALTIME_DATAEventHandler _DCObreriaStatusBarActiveXControlEvents_Event.WM_COBRERIA_REALTIME_DATA {
+            add { add_WM_COBRERIA_REALTIME_DATA(value); }
+            remove { remove_WM_COBRERIA_REALTIME_DATA(value); }
+        }
+
+        /// <summary>
+        /// Unadvises every sink helper and releases the connection point; Dispose calls this.
+        /// </summary>
+        public void Finalize() {
+            lock (this) {
+                if (m_ConnectionPoint != null) {
+                    foreach (_DCObreriaStatusBarActiveXControlEvents_SinkHelper helper in m_aEventSinkHelpers) {
+                        m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
+        }
     }
     
     [TypeLibType(TypeLibTypeFlags.FDispatchable)]
@@ -117,11 +172,9 @@ namespace CObreriaStatusBarActiveXControlLib {
         void WM_COBRERIA_REALTIME_DATA(float x, float y, float z);
     }
     
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _DCObreriaStatusBarActiveXControlEvents_WM_COBRERIA_REALTIME_DATAEventHandler(float x, float y, float z);
     
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _DCObreriaStatusBarActiveXControlEvents_WM_COBRERIA_STYLUSBTN_DATAEventHandler(float x, float y, float z);
 }

@@ -355,6 +355,35 @@ namespace ValrovoApplication
         private System.ComponentModel.IContainer components;
 
         /// <summary>
+        /// Sets what EndInit and the first device reset need. The cameras look at the scene the
+        /// render methods draw: the ground square spans 0 to 1 in X and Y, and Z is up to 3.
+        /// </summary>
+        public PlantPatchRenderer()
+        {
+            InitializeComponent();
+
+            presentParams = new PresentParameters();
+
+            // 0 from +Y, 1 from +X, 2 from above, 3 low over the corner, 4 (default) high over it
+            cameraEyePosition = new Vector3[] {
+                new Vector3(0.5f, 5, 1.5f),
+                new Vector3(5, 0.5f, 1.5f),
+                new Vector3(1.5f, 1.5f, 8),
+                new Vector3(4, 4, 1),
+                new Vector3(4, 4, 4)};
+            cameraLookAtPoint = new Vector3[] {
+                new Vector3(0.5f, 0.5f, 1.5f),
+                new Vector3(0.5f, 0.5f, 1.5f),
+                new Vector3(0.5f, 0.5f, 0),
+                new Vector3(0.5f, 0.5f, 1),
+                new Vector3(0.5f, 0.5f, 1.5f)};
+            cameraUp = new Vector3(0, 0, 1);
+
+            axisFont = new System.Drawing.Font("Arial", 12);
+            positionFont2d = new System.Drawing.Font("Arial", 10);
+        }
+
+        /// <summary>
         /// Clean up any resources being used.
         /// </summary>
         protected override void Dispose( bool disposing )

@@ -2,6 +2,8 @@ using System;
 using Microsoft.DirectX;
 using System.ComponentModel;
 using System.Drawing.Design;
+using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace TorvoZa
 {
@@ -43,6 +45,23 @@ namespace TorvoZa
 		private string[] visibleProperties;//the visible properties to be shown in the property table
 		private Vector2[] referencePoints;//reference point array
 		#endregion
+		/// <summary>
+		/// Builds a waypoint from an import line already matched by REGEX_IMPORT_LINE: latitude,
+		/// longitude, then the optional habitat and name. A line without a name takes its number.
+		/// </summary>
+		/// <param name="_line">The import line.</param>
+		/// <param name="_number">The waypoint's number in the import file, from 1.</param>
+		public Waypoint (string _line, int _number)
+		{
+			string[] _fields = Regex.Split (_line.Trim (), REGEX_IMPORT_SEPARATOR);
+			this.gpsCoord.X = float.Parse (_fields [0], CultureInfo.InvariantCulture);
+			this.gpsCoord.Y = float.Parse (_fields [1], CultureInfo.InvariantCulture);
+			if (_fields.Length > 2)
+				this.habitat = _fields [2];
+			this.name = (_fields.Length > 3 && _fields [3].Length > 0) ? _fields [3] : _number.ToString ();
+			this.plantpatches = new PlantPatchCollection ();
+		}
+
 		public Vector2[] ReferencePoints
 		{
 			get {return referencePoints;}
