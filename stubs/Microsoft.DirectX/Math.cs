@@ -145,8 +145,7 @@ namespace Microsoft.DirectX
 		}
 
 		/// <summary>
-		/// Turns by angle (radians, clockwise looking along the axis toward the origin, as
-		/// Direct3D's left-handed rotations do) about the axis through the origin.
+		/// Turns by angle (radians) about the axis through the origin; about +Z, X turns toward Y.
 		/// </summary>
 		public void RotateAxis (Vector3 axis, float angle)
 		{
