@@ -5,7 +5,7 @@ using System.Windows.Forms.Design;
 namespace TorvoZa
 {
 	/// <summary>
-	/// Property grid editor for string values.
+	/// Property grid editor for string values; derived editors edit other values as text.
 	/// </summary>
 	public class StringInkEditor : UITypeEditor
 	{
@@ -16,11 +16,21 @@ namespace TorvoZa
 			if (editorService != null)
 			{
 				StringInkerEditorControl ctrl = new StringInkerEditorControl ();
-				ctrl.Value = (string) value;
+				ctrl.Value = ToText (value);
 				editorService.ShowDialog (ctrl);
-				return ctrl.Value;
+				return FromText (ctrl.Value);
 			}
 			return value;
+		}
+
+		protected virtual string ToText (object value)
+		{
+			return (string) value;
+		}
+
+		protected virtual object FromText (string text)
+		{
+			return text;
 		}
 
 		public override UITypeEditorEditStyle GetEditStyle (System.ComponentModel.ITypeDescriptorContext context)

@@ -1,32 +1,22 @@
 using System;
-using System.Drawing.Design;
-using System.Windows.Forms.Design;
-using Microsoft.DirectX;
 
 namespace TorvoZa
 {
 	/// <summary>
-	/// Property grid editor for Vector3 values.
+	/// Property grid editor for Vector3 values, edited as the text "x, y, z".
 	/// </summary>
-	public class Vector3InkEditor : UITypeEditor
+	public class Vector3InkEditor : StringInkEditor
 	{
-		public override object EditValue (System.ComponentModel.ITypeDescriptorContext context, IServiceProvider provider, object value)
+		private static D3DVector3TypeConverter converter = new D3DVector3TypeConverter ();
+
+		protected override string ToText (object value)
 		{
-			IWindowsFormsEditorService editorService = (IWindowsFormsEditorService) provider.
-				GetService (typeof (IWindowsFormsEditorService));
-			if (editorService != null)
-			{
-				Vector3InkerEditorControl ctrl = new Vector3InkerEditorControl ();
-				ctrl.Vector = (Vector3) value;
-				editorService.ShowDialog (ctrl);
-				return ctrl.Vector;
-			}
-			return value;
+			return converter.ConvertToString (value);
 		}
 
-		public override UITypeEditorEditStyle GetEditStyle (System.ComponentModel.ITypeDescriptorContext context)
+		protected override object FromText (string text)
 		{
-			return UITypeEditorEditStyle.Modal;
+			return converter.ConvertFromString (text);
 		}
 	}
 }
