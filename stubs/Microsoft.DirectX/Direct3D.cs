@@ -150,7 +150,7 @@ namespace Microsoft.DirectX.Direct3D
 
 	/// <summary>
 	/// One draw call: a mesh subset, or a range of primitives of a vertex buffer, with the world
-	/// matrix, material and texture in force when it was made.
+	/// matrix and material in force when it was made.
 	/// </summary>
 	public class DrawCall
 	{
@@ -160,7 +160,6 @@ namespace Microsoft.DirectX.Direct3D
 		public int PrimitiveCount;
 		public Matrix World;
 		public Material Material;
-		public Texture Texture;
 	}
 
 	public class Device
@@ -179,7 +178,6 @@ namespace Microsoft.DirectX.Direct3D
 		/// </summary>
 		public ArrayList Draws = new ArrayList ();
 		private VertexBuffer streamSource;
-		private Texture texture;
 
 		public Device (int adapter, DeviceType deviceType, IntPtr renderWindowHandle, CreateFlags behaviorFlags, params PresentParameters[] presentationParameters)
 		{
@@ -225,7 +223,6 @@ namespace Microsoft.DirectX.Direct3D
 
 		public void SetTexture (int stage, Texture texture)
 		{
-			this.texture = texture;
 		}
 
 		public void SetStreamSource (int streamNumber, VertexBuffer streamData, int offsetInBytes)
@@ -246,7 +243,6 @@ namespace Microsoft.DirectX.Direct3D
 			DrawCall draw = new DrawCall ();
 			draw.World = Transform.World;
 			draw.Material = Material;
-			draw.Texture = texture;
 			Draws.Add (draw);
 			return draw;
 		}
