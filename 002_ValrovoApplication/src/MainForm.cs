@@ -103,7 +103,8 @@ namespace ValrovoApplication
         }
 
         /// <summary>
-        /// Replaces the trip's waypoints with those of an import file and shows them.
+        /// Replaces the trip's waypoints with those of an import file and shows them with their
+        /// patches and CYGs.
         /// </summary>
         public void ImportFile(string filename)
         {
@@ -111,7 +112,16 @@ namespace ValrovoApplication
             tripTreeView.Nodes.Clear();
             foreach (Waypoint waypoint in fieldTrip.Waypoints)
             {
-                AddNode(tripTreeView.Nodes, waypoint.Name, waypoint);
+                TreeNode waypointNode = AddNode(tripTreeView.Nodes, waypoint.Name, waypoint);
+                for (int patchIndex = 0; patchIndex < waypoint.PlantPatches.Count; patchIndex++)
+                {
+                    PlantPatch plantPatch = waypoint.PlantPatches[patchIndex];
+                    TreeNode plantPatchNode = AddNode(waypointNode.Nodes, "Plant patch " + (patchIndex + 1), plantPatch);
+                    for (int cygIndex = 0; cygIndex < plantPatch.Cygs.Count; cygIndex++)
+                    {
+                        AddNode(plantPatchNode.Nodes, "CYG " + (cygIndex + 1), plantPatch.Cygs[cygIndex]);
+                    }
+                }
             }
         }
 
