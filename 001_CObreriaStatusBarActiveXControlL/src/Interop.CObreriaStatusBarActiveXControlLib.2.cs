@@ -47,6 +47,11 @@ namespace CObreriaStatusBarActiveXControlLib
 		{
 			lock (this)
 			{
+				// No helper list means no handler is subscribed, so there is nothing to remove.
+				if (m_aEventSinkHelpers == null)
+				{
+					return;
+				}
 				int count = m_aEventSinkHelpers.Count;
 				for (int index = 0; index < count; index++)
 				{
@@ -93,6 +98,10 @@ namespace CObreriaStatusBarActiveXControlLib
 		{
 			lock (this)
 			{
+				if (m_aEventSinkHelpers == null)
+				{
+					return;
+				}
 				int count = m_aEventSinkHelpers.Count;
 				for (int index = 0; index < count; index++)
 				{

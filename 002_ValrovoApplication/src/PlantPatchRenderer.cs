@@ -394,6 +394,14 @@ namespace ValrovoApplication
                 {
                     components.Dispose();
                 }
+                // The device's resources go as on a lost device, then the device and the fonts.
+                if (d3dDevice != null)
+                {
+                    d3dDevice_DeviceLost(d3dDevice, null);
+                    d3dDevice.Dispose();
+                }
+                axisFont.Dispose();
+                positionFont2d.Dispose();
             }
             base.Dispose( disposing );
         }
@@ -421,12 +429,15 @@ namespace ValrovoApplication
         public void EndInit()
         {
             // Skipped at design time so the designer never creates a device. InitializeDirect3D
-            // reports DirectXException itself and returns false.
+            // reports DirectXException itself and returns false; rendering then stays paused.
             if (!this.DesignMode)
             {
                 try
                 {
-                    InitializeDirect3D();
+                    if (!InitializeDirect3D())
+                    {
+                        renderPaused = true;
+                    }
                 }
                 catch (Direct3DXException ex) 
                 {
@@ -1032,10 +1043,12 @@ namespace ValrovoApplication
             rotateMat.RotateAxis(v3_cross, v5_angle);
             translateMat.Translate(cyg.BasePoint);
 
-            Microsoft.DirectX.Matrix shrinkMat = new Matrix();
-            shrinkMat.M11 = 1;
-            shrinkMat.M22 = 1;
-            shrinkMat.M33 = drawingScale;
+            // Scales X and Y to the scene and flattens Z, so the shadow lies on the ground below
+            // the segment.
+            Microsoft.DirectX.Matrix shrinkMat = Matrix.Identity;
+            shrinkMat.M11 = drawingScale;
+            shrinkMat.M22 = drawingScale;
+            shrinkMat.M33 = 0;
 
             d3dDevice.Transform.World = Matrix.Identity * scaleMat * movetoOriginMat * rotateMat * translateMat * shrinkMat;
             
@@ -1409,6 +1422,10 @@ namespace ValrovoApplication
             axisFontMeshRX.Dispose();
             axisFontMeshRY.Dispose();
             axisFontMeshRZ.Dispose();
+            obreriaBaseStationMesh.Dispose();
+            boundingCylinderMesh.Dispose();
+            boundingCylinderTexture.Dispose();
+            postitionD3dFont2d.Dispose();
         }
         /// <summary>
         /// Called when the device has been reset.  This happens on alt-tabs, etc..  We need to reinitialize
@@ -1486,6 +1503,9 @@ namespace ValrovoApplication
             SetupMatrices();
             SetupVertexBuffers();
             SetupMeshes();
+
+            // DeviceLost paused rendering; the rebuilt device can draw again.
+            this.RenderPaused = false;
         }
         #endregion
     }

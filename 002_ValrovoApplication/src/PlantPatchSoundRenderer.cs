@@ -20,8 +20,9 @@ namespace ValrovoApplication
          
         public PlantPatchSoundRenderer(Control owner)
         {
-            InitializeDirectSound(owner);
-            LoadSoundFile(@"C:\Documents and Settings\sampleuser\Desktop\CS470 Software project\valrovo\sounds\a.wav");
+            // Without a sound device no buffer is made, and the cues stay silent.
+            if (InitializeDirectSound(owner))
+                LoadSoundFile(@"C:\Documents and Settings\sampleuser\Desktop\CS470 Software project\valrovo\sounds\a.wav");
         }
 
         private bool InitializeDirectSound(Control owner)
@@ -71,6 +72,8 @@ namespace ValrovoApplication
 
         public void PlayTick()
         {
+            if (dsBuffer == null)
+                return;
           
             while (isPlaying)
             {
@@ -93,6 +96,8 @@ namespace ValrovoApplication
 
         public void PlayBeep()
         {
+            if (dsBuffer == null)
+                return;
 
             while (isPlaying)
             {

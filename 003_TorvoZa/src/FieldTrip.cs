@@ -138,8 +138,14 @@ namespace TorvoZa
 				}
 			}
 			StreamWriter _csvOut = new StreamWriter (filename);
-			_csvOut.Write (_stbExportFileBuf.ToString ());
-			_csvOut.Close ();
+			try
+			{
+				_csvOut.Write (_stbExportFileBuf.ToString ());
+			}
+			finally
+			{
+				_csvOut.Close ();
+			}
 		}//ExportToFile
 	}
 }

@@ -204,6 +204,10 @@ namespace Microsoft.DirectX.Direct3D
 				DeviceReset (this, EventArgs.Empty);
 		}
 
+		public void Dispose ()
+		{
+		}
+
 		public void Clear (ClearFlags flags, Color color, float zdepth, int stencil)
 		{
 		}
@@ -324,8 +328,11 @@ namespace Microsoft.DirectX.Direct3D
 		}
 	}
 
-	public class Texture
+	public class Texture : IDisposable
 	{
+		public void Dispose ()
+		{
+		}
 	}
 
 	public sealed class TextureLoader
@@ -347,7 +354,7 @@ namespace Microsoft.DirectX.Direct3D
 	/// <summary>
 	/// A 2D text font; it keeps the text it last drew.
 	/// </summary>
-	public class Font
+	public class Font : IDisposable
 	{
 		public string Text;
 
@@ -359,6 +366,10 @@ namespace Microsoft.DirectX.Direct3D
 		{
 			Text = text;
 			return 0;
+		}
+
+		public void Dispose ()
+		{
 		}
 	}
 }

@@ -81,6 +81,7 @@ namespace Valrovo.Tests
 			Assert.Equal (to.X, from.X * world.M11 + from.Y * world.M21 + from.Z * world.M31 + world.M41, 4);
 			Assert.Equal (to.Y, from.X * world.M12 + from.Y * world.M22 + from.Z * world.M32 + world.M42, 4);
 			Assert.Equal (to.Z, from.X * world.M13 + from.Y * world.M23 + from.Z * world.M33 + world.M43, 4);
+			Assert.Equal (1, from.X * world.M14 + from.Y * world.M24 + from.Z * world.M34 + world.M44, 4);
 		}
 
 		[Fact]
@@ -132,6 +133,33 @@ namespace Valrovo.Tests
 				Assert.Equal (frame % 20 < 15, selected > 0);
 				Assert.Equal (frame < 20 ? 1 : 0, others);
 			}
+		}
+
+		[Fact]
+		public void SelectedCygsShadowLiesOnTheGroundBelowIt ()
+		{
+			PlantPatchRenderer renderer = NewRenderer (NewPatch (
+				NewCyg (new Vector3 (10, 20, 30), new Vector3 (10, 50, 70), true)));
+
+			renderer.Render ();
+
+			DrawCall[] drawn = Draws (renderer, Private (renderer, "cygMesh"));
+			Assert.Equal (2, drawn.Length);
+			AssertMaps (new Vector3 (0, 0, -0.5f), new Vector3 (0.1f, 0.2f, 0), drawn [1].World);
+			AssertMaps (new Vector3 (0, 0, 0.5f), new Vector3 (0.1f, 0.5f, 0), drawn [1].World);
+		}
+
+		[Fact]
+		public void AfterADeviceResetTheViewDrawsAgain ()
+		{
+			PlantPatchRenderer renderer = NewRenderer (NewPatch (
+				NewCyg (new Vector3 (10, 20, 30), new Vector3 (10, 50, 70), true)));
+
+			((Device) Private (renderer, "d3dDevice")).Reset (new PresentParameters ());
+
+			Assert.False (renderer.RenderPaused);
+			renderer.Render ();
+			Assert.Equal (2, Draws (renderer, Private (renderer, "cygMesh")).Length);
 		}
 
 		[Fact]

@@ -52,5 +52,14 @@ namespace Valrovo.Tests
 			Assert.Equal (new object[] {1f}, first.ToArray ());
 			Assert.Equal (new object[] {1f, 2f}, second.ToArray ());
 		}
+
+		[Fact]
+		public void RemovingAHandlerBeforeAnyWasAddedIsIgnored ()
+		{
+			CObreriaStatusBarActiveXControl stylus = new ObreriaStylusControl ();
+
+			stylus.WM_COBRERIA_REALTIME_DATA -= delegate (float x, float y, float z) { };
+			stylus.WM_COBRERIA_STYLUSBTN_DATA -= delegate (float x, float y, float z) { };
+		}
 	}
 }
