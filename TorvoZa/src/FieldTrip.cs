@@ -49,23 +49,23 @@ namespace TorvoZa
 				// every line for the error message.
 				int _wpCounter = 1;//the waypointId for the imported line
 				bool _commentLine = false;
-				bool _throwaway = false;
+				bool _waypointLine = false;
 				while ((_strLineFromFile = _srReturnFile.ReadLine ())!= null)
 				{
 					//if a comment line, then just take it out.				
 					_commentLine = Regex.IsMatch (_strLineFromFile, Waypoint.REGEX_IMPORT_COMMENT) || 
 						Regex.IsMatch (_strLineFromFile, Waypoint.REGEX_WHITESPACE_EMPTYLINE);
-					_throwaway = Regex.IsMatch (_strLineFromFile, Waypoint.REGEX_IMPORT_LINE);
+					_waypointLine = Regex.IsMatch (_strLineFromFile, Waypoint.REGEX_IMPORT_LINE);
 					
 					// Comment or blank lines are skipped, matching lines become waypoints, and any
 					// other line stops the import.
-					if (_commentLine == false && _throwaway != false)
+					if (!_commentLine && _waypointLine)
 					{
 						Waypoint _waypoint = new Waypoint (_strLineFromFile, _wpCounter);						
 						_arrWaypoints.Add (_waypoint);
 						_wpCounter++;	 //bump the number only	if a Waypoint was  created				
 					}
-					else if (_commentLine == false && _throwaway == false)
+					else if (!_commentLine && !_waypointLine)
 					{
 						throw (new FieldTripImportFileLineCorruptException ());
 					}

@@ -88,7 +88,7 @@ namespace TorvoZa
 		/// <summary>
 		/// Populate the new general reference points.
 		/// </summary>
-		private void GeneratRandomNumbers ()
+		private void GenerateRandomNumbers ()
 		{
 			// The array must be allocated first; its length decides how many points are made, and
 			// a zero length makes none.

@@ -113,7 +113,7 @@ namespace ValrovoApplication
 
         // Boundign Cylinder materials and dependencies
         private System.Drawing.Color cylinderColor = System.Drawing.Color.Tan;
-        private bool drawCylinderOutline = false;
+        private bool drawBoundingCylinder = false;
         private Microsoft.DirectX.Direct3D.Mesh boundingCylinderMesh;
         private Microsoft.DirectX.Direct3D.Material boundingCylinderMaterial;
         private Microsoft.DirectX.Direct3D.Texture boundingCylinderTexture;
@@ -136,12 +136,12 @@ namespace ValrovoApplication
         /// </summary>
         private bool drawStylusDepressedPositionSprite = false;
         private System.Drawing.Font positionFont2d;
-        private Microsoft.DirectX.Direct3D.Font postitionD3dFont2d;
+        private Microsoft.DirectX.Direct3D.Font positionD3dFont2d;
         #endregion
 
         #region Rendering UI Parameters
         /// <summary>
-        /// <see cref="TorvoZa.Cyg"/> index that should be emphasized.
+        /// <see cref="TorvoZa.CurrentYearGrowth"/> index that should be emphasized.
         /// </summary>
         private int cygIdx = 0;
 
@@ -301,8 +301,8 @@ namespace ValrovoApplication
         }
         public bool DrawBoundingCylinder
         {
-            get { return drawCylinderOutline; }
-            set { drawCylinderOutline = value; }
+            get { return drawBoundingCylinder; }
+            set { drawBoundingCylinder = value; }
         }
         public bool DrawStylusContinuousSprite
         {
@@ -316,7 +316,7 @@ namespace ValrovoApplication
         }
         
         /// <summary>
-        /// <see cref="TorvoZa.Cyg"/> index that should be emphasized.
+        /// <see cref="TorvoZa.CurrentYearGrowth"/> index that should be emphasized.
         /// </summary>
         public int CygIndex
         {
@@ -813,7 +813,7 @@ namespace ValrovoApplication
 
                 // This is drawn after everything else. With the blending set on reset, any
                 // translucent texels show what is already in the frame behind them.
-                if (drawCylinderOutline)
+                if (drawBoundingCylinder)
                     RenderBoundingCylinder();
 
                 d3dDevice.EndScene();
@@ -1206,7 +1206,7 @@ namespace ValrovoApplication
             }
             // Both readouts go into one string drawn at pixel (10, 10); the newline puts the
             // stylus-button line under the realtime line.
-            postitionD3dFont2d.DrawText(null, builder.ToString(), 10, 10, System.Drawing.Color.Black);
+            positionD3dFont2d.DrawText(null, builder.ToString(), 10, 10, System.Drawing.Color.Black);
         }
         private void RenderStylusDepressedLastPosition()
         {
@@ -1425,7 +1425,7 @@ namespace ValrovoApplication
             obreriaBaseStationMesh.Dispose();
             boundingCylinderMesh.Dispose();
             boundingCylinderTexture.Dispose();
-            postitionD3dFont2d.Dispose();
+            positionD3dFont2d.Dispose();
         }
         /// <summary>
         /// Called when the device has been reset.  This happens on alt-tabs, etc..  We need to reinitialize
@@ -1497,7 +1497,7 @@ namespace ValrovoApplication
 
             // positionFont2d must be assigned before EndInit. A new Direct3D font is made on every
             // reset.
-            postitionD3dFont2d = new Microsoft.DirectX.Direct3D.Font(d3dDevice, positionFont2d);
+            positionD3dFont2d = new Microsoft.DirectX.Direct3D.Font(d3dDevice, positionFont2d);
 
             // SetupVertexBuffers and SetupMeshes rebuild what DeviceLost disposed.
             SetupMatrices();

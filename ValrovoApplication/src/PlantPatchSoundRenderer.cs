@@ -50,14 +50,14 @@ namespace ValrovoApplication
                 // An embedded resource name is the default namespace followed by the file name.
                 Stream str = myAssembly.GetManifestResourceStream("ValrovoApplication.a.wav");
                  
-                BufferDescription dsBufferDscription = new BufferDescription();
+                BufferDescription dsBufferDescription = new BufferDescription();
                
-                dsBufferDscription.BufferBytes = (int)str.Length;
+                dsBufferDescription.BufferBytes = (int)str.Length;
 
                 // Kept so each cue can seek back from the end of the sound.
-                bufferBytes = dsBufferDscription.BufferBytes;
+                bufferBytes = dsBufferDescription.BufferBytes;
 
-                dsBuffer = new SecondaryBuffer(str, (int)str.Length, dsBufferDscription, dsDevice);
+                dsBuffer = new SecondaryBuffer(str, (int)str.Length, dsBufferDescription, dsDevice);
                 
                 str.Close();
             }
@@ -84,10 +84,10 @@ namespace ValrovoApplication
 
             // Bytes in a hundredth of a second; at 88200 bytes per second this is 882, so the tick
             // starts 882 bytes before the end.
-            int oneMilisecond =
+            int hundredthOfASecond =
                 (int)Math.Round(dsBuffer.Format.AverageBytesPerSecond * 0.01f);
 
-            dsBuffer.SetCurrentPosition(bufferBytes - oneMilisecond);
+            dsBuffer.SetCurrentPosition(bufferBytes - hundredthOfASecond);
             dsBuffer.Play(0, BufferPlayFlags.Default);
             isPlaying = false;
           
@@ -108,10 +108,10 @@ namespace ValrovoApplication
 
             // Bytes in a tenth of a second; at 88200 bytes per second the beep starts 8820 bytes
             // before the end.
-            int oneMilisecond =
+            int tenthOfASecond =
                 (int)Math.Round(dsBuffer.Format.AverageBytesPerSecond * 0.1f);
 
-            dsBuffer.SetCurrentPosition(bufferBytes - oneMilisecond);
+            dsBuffer.SetCurrentPosition(bufferBytes - tenthOfASecond);
             dsBuffer.Play(0, BufferPlayFlags.Default);
             isPlaying = false;
 

@@ -193,7 +193,7 @@ namespace Valrovo.Tests
 			renderer.Render ();
 
 			Assert.Equal ("Realtime 000012.50, -000003.00, 000000.00\nStylusbtn 000001.00, 000002.00, 000300.25",
-				((Microsoft.DirectX.Direct3D.Font) Private (renderer, "postitionD3dFont2d")).Text);
+				((Microsoft.DirectX.Direct3D.Font) Private (renderer, "positionD3dFont2d")).Text);
 		}
 
 		[Fact]
