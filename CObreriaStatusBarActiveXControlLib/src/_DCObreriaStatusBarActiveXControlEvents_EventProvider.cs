@@ -12,12 +12,10 @@ namespace CObreriaStatusBarActiveXControlLib
 
 		private void Init()
 		{
-			UCOMIConnectionPoint connectionPoint;
 			// Connection point is found by the event interface's ID, built from these 16 bytes;
 			// Init runs only while m_ConnectionPoint is null.
 			Guid g = new Guid(new byte[] { 204, 98, 16, 26, 210, 145, 183, 69, 161, 69, 222, 202, 126, 222, 14, 22 });
-			m_ConnectionPointContainer.FindConnectionPoint(ref g, out connectionPoint);
-			m_ConnectionPoint = (UCOMIConnectionPoint) connectionPoint;
+			m_ConnectionPointContainer.FindConnectionPoint(ref g, out m_ConnectionPoint);
 			m_aEventSinkHelpers = new System.Collections.ArrayList();
 		}
 

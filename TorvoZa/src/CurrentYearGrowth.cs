@@ -40,7 +40,7 @@ namespace TorvoZa
 			_threedpt.Y += _radius;
 			// Z lies in [level*height, (level+1)*height); level 2 with height 100 gives 200 up to
 			// just under 300.
-			_threedpt.Z = (float) _depthlevel * _depthlevelheight;
+			_threedpt.Z = _depthlevel * _depthlevelheight;
 			_threedpt.Z += (float) rand.NextDouble () * _depthlevelheight;
 			return _threedpt;
 		}

@@ -28,8 +28,7 @@ namespace TorvoZa
 			{
 				FloatInkerEditorControl ctrl  = new FloatInkerEditorControl ();
 
-				float fVal = (float) value;
-				ctrl.X = fVal;				
+				ctrl.X = (float) value;
 				// The dialog result is not read; whatever X holds when the dialog closes becomes
 				// the new value.
 				editorService.ShowDialog (ctrl);

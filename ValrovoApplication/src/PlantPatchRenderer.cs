@@ -655,7 +655,6 @@ namespace ValrovoApplication
         /// </summary>
         private void SetupMeshes()
         {
-            Microsoft.DirectX.Direct3D.Material curMaterial = new Material();
             // Create our free-floating mesh
             stylusMesh = Mesh.Sphere(d3dDevice, dotRadius, 15, 15);
             // intensity of light that stylus reflects
@@ -671,18 +670,18 @@ namespace ValrovoApplication
             stylusShadowMaterial.Diffuse = System.Drawing.Color.Black;
 
             // Create the Axes labels
-            GlyphMetricsFloat[] gmfs = new GlyphMetricsFloat[axisLabelRX.Length];
+            GlyphMetricsFloat[] gmfs;
             // axisFont must be assigned before the first device reset, which runs from EndInit.
             axisFontMeshRX   = Mesh.TextFromFont(d3dDevice, axisFont, axisLabelRX, axisFontLumpiness, axisFontThickness, out gmfs );
-            GlyphMetricsFloat[] gmfs2 = new GlyphMetricsFloat[axisLabelRY.Length];
+            GlyphMetricsFloat[] gmfs2;
             axisFontMeshRY   = Mesh.TextFromFont(d3dDevice, axisFont, axisLabelRY, axisFontLumpiness, axisFontThickness, out gmfs2 );
-            GlyphMetricsFloat[] gmfs3 = new GlyphMetricsFloat[axisLabelRZ.Length];
+            GlyphMetricsFloat[] gmfs3;
             axisFontMeshRZ   = Mesh.TextFromFont(d3dDevice, axisFont, axisLabelRZ, axisFontLumpiness, axisFontThickness, out gmfs3 );
             axisMaterial.Ambient = System.Drawing.Color.LightGray;
             axisMaterial.Diffuse = System.Drawing.Color.LightGray;
 
             // Light post (csg)
-            cygMesh = Mesh.Cylinder(d3dDevice, boundingCylinderRadius, (float) 0.3, 1, 30, 30);
+            cygMesh = Mesh.Cylinder(d3dDevice, boundingCylinderRadius, 0.3f, 1, 30, 30);
             cygMaterial.Ambient = System.Drawing.Color.Black;
             cygMaterial.Diffuse = cygColor;
             cygSelectedMaterial.Ambient = System.Drawing.Color.Black;
@@ -726,8 +725,8 @@ namespace ValrovoApplication
         {
             // Setup the world, view, and projection matrices
             d3dDevice.Transform.View = Matrix.LookAtLH(
-                cameraEyePosition[4],
-                cameraLookAtPoint[4],
+                cameraEyePosition[defaultCameraIndex],
+                cameraLookAtPoint[defaultCameraIndex],
                 cameraUp
                 );
 
@@ -752,8 +751,7 @@ namespace ValrovoApplication
         {
             // Text meshes are built lying in the XY plane. The 90° turn about X stands them up
             // with Z as up.
-            Matrix worldMat = Matrix.Identity, viewMat        = Matrix.Identity, posMat         = Matrix.Identity;
-            Matrix scaleMat = Matrix.Identity, invertFlipZ    = Matrix.Identity;
+            Matrix scaleMat = Matrix.Identity;
             Matrix rotateX  = Matrix.Identity, rotateZ        = Matrix.Identity;
 
             scaleMat.Scale(0.2f, 0.2f, 0.2f);  // ... make the words smaller ...
@@ -761,9 +759,7 @@ namespace ValrovoApplication
             rotateZ.RotateZ(Geometry.DegreeToRadian(-30.0f));    // ... rotate it around the axis at an slight angle ...
 
             // With row vectors the scale acts first, then the turn about X, then the turn about Z.
-            worldMat =  scaleMat * rotateX * rotateZ;    // ... do it in this order ...
-
-            return worldMat;
+            return scaleMat * rotateX * rotateZ;    // ... do it in this order ...
         }
         /// <summary>
         /// Call this from a timer or Idle kind of event handler
@@ -866,7 +862,6 @@ namespace ValrovoApplication
 
             if (drawAxisLabels) {
                 Microsoft.DirectX.Matrix offsetMat = Matrix.Identity;
-                Microsoft.DirectX.Matrix orientedTextWorld = Matrix.Identity;
 
                 d3dDevice.Transform.World = OrientText(); 
                 offsetMat = Matrix.Identity;
@@ -926,7 +921,7 @@ namespace ValrovoApplication
 
             // Draw a small cross at the Z height
             translateMat = Matrix.Identity;
-            scaleMat = Matrix.Identity; scaleMat.Scale((float)0.1, (float)0.1, (float)0.1);
+            scaleMat = Matrix.Identity; scaleMat.Scale(0.1f, 0.1f, 0.1f);
             rotateMat = Matrix.Identity;
             worldMat = Matrix.Identity; worldMat.Translate(0, 0, vector.Z*drawingScale);
             d3dDevice.Transform.World = Matrix.Identity * translateMat * scaleMat * rotateMat * worldMat;
@@ -964,7 +959,7 @@ namespace ValrovoApplication
                 // gives a shift of 0.25.
                 movetoOriginMat.Translate(0, 0, (cyg.Length/2)*drawingScale);
                 // ... steps from http://www.gamedev.net/community/forums/viewreply.asp?ID=969898
-                Microsoft.DirectX.Vector3 v1_unit = new Microsoft.DirectX.Vector3((float) 0.0, (float) 0.0, (float) 1.0);
+                Microsoft.DirectX.Vector3 v1_unit = new Microsoft.DirectX.Vector3(0.0f, 0.0f, 1.0f);
                 Microsoft.DirectX.Vector3 v2_unit = cyg.Vector;
                 Microsoft.DirectX.Vector3 v3_cross = Microsoft.DirectX.Vector3.Cross(v1_unit, v2_unit);
                 float v4_crossMag = v3_cross.Length();
@@ -973,7 +968,7 @@ namespace ValrovoApplication
                 // length of Vector, because both terms carry the same factor |Vector|. Vector
                 // therefore need not be a unit vector. Example: Vector (0, 3, 3) gives |cross| 3
                 // and dot 3, an angle of 45°.
-                float v5_angle = (float) Math.Atan2((float)v4_crossMag, Microsoft.DirectX.Vector3.Dot(v1_unit, v2_unit));
+                float v5_angle = (float) Math.Atan2(v4_crossMag, Microsoft.DirectX.Vector3.Dot(v1_unit, v2_unit));
                 // ... create a matrix to rotate it ...
                 rotateMat.RotateAxis(v3_cross, v5_angle);
                 translateMat.Translate(cyg.BasePoint*drawingScale);
@@ -998,12 +993,12 @@ namespace ValrovoApplication
                 scaleMat.Scale(1, 1, cyg.Length*drawingScale);
 
                 // ... steps from http://www.gamedev.net/community/forums/viewreply.asp?ID=969898
-                Microsoft.DirectX.Vector3 v1_unit = new Microsoft.DirectX.Vector3((float) 0.0, (float) 0.0, (float) 1.0);
+                Microsoft.DirectX.Vector3 v1_unit = new Microsoft.DirectX.Vector3(0.0f, 0.0f, 1.0f);
                 Microsoft.DirectX.Vector3 v2_unit = cyg.Vector;
                 Microsoft.DirectX.Vector3 v3_cross = Microsoft.DirectX.Vector3.Cross(v1_unit, v2_unit);
                 float v4_crossMag = v3_cross.Length();
                 v3_cross.Normalize(); // Normalize the axis, obviously
-                float v5_angle = (float) Math.Atan2((float)v4_crossMag, Microsoft.DirectX.Vector3.Dot(v1_unit, v2_unit));
+                float v5_angle = (float) Math.Atan2(v4_crossMag, Microsoft.DirectX.Vector3.Dot(v1_unit, v2_unit));
                 // ... create a matrix to rotate it ...
                 rotateMat.RotateAxis(v3_cross, v5_angle);
                 translateMat.Translate(cyg.BasePoint*drawingScale);
@@ -1033,12 +1028,12 @@ namespace ValrovoApplication
             scaleMat.Scale(cyg.BaseDiameter, cyg.BaseDiameter, cyg.Length);
             movetoOriginMat.Translate(0, 0, cyg.Length/2);
             // ... steps from http://www.gamedev.net/community/forums/viewreply.asp?ID=969898
-            Microsoft.DirectX.Vector3 v1_unit = new Microsoft.DirectX.Vector3((float) 0.0, (float) 0.0, (float) 1.0);
+            Microsoft.DirectX.Vector3 v1_unit = new Microsoft.DirectX.Vector3(0.0f, 0.0f, 1.0f);
             Microsoft.DirectX.Vector3 v2_unit = cyg.Vector;
             Microsoft.DirectX.Vector3 v3_cross = Microsoft.DirectX.Vector3.Cross(v1_unit, v2_unit);
             float v4_crossMag = v3_cross.Length();
             v3_cross.Normalize(); // Normalize the axis, obviously
-            float v5_angle = (float) Math.Atan2((float)v4_crossMag, Microsoft.DirectX.Vector3.Dot(v1_unit, v2_unit));
+            float v5_angle = (float) Math.Atan2(v4_crossMag, Microsoft.DirectX.Vector3.Dot(v1_unit, v2_unit));
             // ... create a matrix to rotate it ...
             rotateMat.RotateAxis(v3_cross, v5_angle);
             translateMat.Translate(cyg.BasePoint);
@@ -1080,13 +1075,13 @@ namespace ValrovoApplication
         /// </summary>
         private void RenderObreriaBaseStation()
         {
-            Microsoft.DirectX.Direct3D.Material lineMat1, lineMat2;
+            Microsoft.DirectX.Direct3D.Material lineMat1;
             Microsoft.DirectX.Matrix worldMat = Matrix.Identity, offsetMat = Matrix.Identity;
             // ... create base solid cube (clear to the base?)
             worldMat = Matrix.Identity; // reset world state
             // Mesh.Box is centred on the origin, so shifting by half the size (0.6) puts its
             // corner at x = y = 0. Its centre sits at z = 1.5, so the box spans z from 0.9 to 2.1.
-            offsetMat = Matrix.Identity; offsetMat.Translate((float)obreriaBaseStationSize/2, (float)obreriaBaseStationSize/2, (float) 1.5);
+            offsetMat = Matrix.Identity; offsetMat.Translate(obreriaBaseStationSize/2, obreriaBaseStationSize/2, 1.5f);
             worldMat *= offsetMat;
             
             d3dDevice.Transform.World = worldMat;
@@ -1103,10 +1098,10 @@ namespace ValrovoApplication
             // The outline buffer is a unit cube from (0,0,0) to (1,1,1). It is centred on the
             // origin, scaled by the box size, then given the same shift as the solid, so the 12
             // edges land on the box faces.
-            offsetMat = Matrix.Identity; offsetMat.Translate((float)-0.5, (float)-0.5, -0.5f);
+            offsetMat = Matrix.Identity; offsetMat.Translate(-0.5f, -0.5f, -0.5f);
             d3dDevice.Transform.World *= offsetMat;
             // ... reset the scale up (this affects the stylus dot too?) ...
-            offsetMat = Matrix.Identity; offsetMat.Scale((float)obreriaBaseStationSize, (float)obreriaBaseStationSize, (float)obreriaBaseStationSize);
+            offsetMat = Matrix.Identity; offsetMat.Scale(obreriaBaseStationSize, obreriaBaseStationSize, obreriaBaseStationSize);
             d3dDevice.Transform.World *= offsetMat;
             
             // ... return to obreria alignment ...
@@ -1134,7 +1129,6 @@ namespace ValrovoApplication
 
             // ... draw ruler side wall ...
             Microsoft.DirectX.Matrix yRot90Mat = Microsoft.DirectX.Matrix.Identity;
-            yRot90Mat = Matrix.Identity;
             yRot90Mat.RotateY(Geometry.DegreeToRadian(90));
             d3dDevice.Transform.World *= yRot90Mat;
             Microsoft.DirectX.Matrix scaleMat90 = Matrix.Identity;
@@ -1162,7 +1156,6 @@ namespace ValrovoApplication
             d3dDevice.Transform.World *= transMat;
             
             Microsoft.DirectX.Matrix xRot90Mat = Microsoft.DirectX.Matrix.Identity;
-            xRot90Mat = Matrix.Identity;
             xRot90Mat.RotateX(Geometry.DegreeToRadian(-90));
             d3dDevice.Transform.World *= xRot90Mat;
             Microsoft.DirectX.Matrix scaleMat90_2 = Matrix.Identity;
@@ -1210,9 +1203,7 @@ namespace ValrovoApplication
         }
         private void RenderStylusDepressedLastPosition()
         {
-            Microsoft.DirectX.Matrix worldMat       = Matrix.Identity, 
-                                     scaleMat       = Matrix.Identity, 
-                                     translateMat   = Matrix.Identity;
+            Microsoft.DirectX.Matrix translateMat   = Matrix.Identity;
             
             d3dDevice.Transform.World = Matrix.Identity;
             // Move the dot right
@@ -1229,8 +1220,7 @@ namespace ValrovoApplication
         /// </summary>
         private void RenderCygReferencePoint(TorvoZa.CurrentYearGrowth cyg)
         {
-            Microsoft.DirectX.Matrix worldMat       = Matrix.Identity, 
-                                     scaleMat       = Matrix.Identity, 
+            Microsoft.DirectX.Matrix scaleMat       = Matrix.Identity, 
                                      translateMat   = Matrix.Identity;
             
             d3dDevice.Transform.World = Matrix.Identity;
@@ -1258,8 +1248,7 @@ namespace ValrovoApplication
         }
         private void RenderBoundingCylinder()
         {
-            Microsoft.DirectX.Matrix worldMat       = Matrix.Identity, 
-                                     translateMat   = Matrix.Identity;
+            Microsoft.DirectX.Matrix translateMat   = Matrix.Identity;
             
             d3dDevice.Transform.World = Matrix.Identity;
             d3dDevice.Material = boundingCylinderMaterial;
@@ -1360,9 +1349,7 @@ namespace ValrovoApplication
         /// </summary>
         private void RenderStylusContinuousMesh()
         {
-            Microsoft.DirectX.Matrix worldMat       = Matrix.Identity, 
-                                     scaleMat       = Matrix.Identity, 
-                                     translateMat   = Matrix.Identity;
+            Microsoft.DirectX.Matrix translateMat   = Matrix.Identity;
             
             d3dDevice.Transform.World = Matrix.Identity;
             
