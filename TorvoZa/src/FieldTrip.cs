@@ -105,7 +105,6 @@ namespace TorvoZa
 					_srReturnFile.Close ();
 				}
 			}
-			return;			
 		}
 
 		/// <summary>
